@@ -69,7 +69,7 @@ namespace Charting
 		///<param name="chartSettings">TThe settings the chart should have</param>
 		public MultiLineChart(int Width, int Height, string xMarking, string yMarking, double[][] Values,
 			string[] Legend, SolidBrush[] LineColors, ChartConfiguration chartSettings)
-			: this(Width, Height, "", "", null, Values, Legend, null, new ChartConfiguration()) { }
+			: this(Width, Height, xMarking, yMarking, null, Values, Legend, LineColors, chartSettings) { }
 		
 		///<summary>Creates a new MultiLineChart-object</summary>
 		///<param name="Width">The width od the Chart</param>
@@ -130,14 +130,10 @@ namespace Charting
 			//if there are no xSignings the value from 0 to (Values.Length)
 			//will be displayed in the chart.
 			//Otherwise the xSignings will be displayed
-			if ((xSigning == null) || (xSigning.Length != Values.Length))
+			if ((xSigning == null) || (xSigning.Length != Values[0].Length))
 				coordinateSystem = new CoordinateSystem(graph, xMarking, yMarking, getArrayWithHighestValue(), chartSettings);
 			else
 				coordinateSystem = new CoordinateSystem(graph, xMarking, yMarking, getArrayWithHighestValue(), xSigning, chartSettings);
-			// Execute computes LowerLeftPoint, GoodStep and NumberOfSteps, which init_LinePoints
-			// needs; it is called twice, so the axes are drawn twice.
-			coordinateSystem.Execute();
-			
 			PointF[] points = null;
 			//sets up the attributes of coordinateSystem so that
 			//the intervals can be measured in the right way.

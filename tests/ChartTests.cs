@@ -142,7 +142,7 @@ namespace Charting.Tests
 		public void MultiLineChart_DrawsEachLineInItsColourFromTheOrigin()
 		{
 			double[][] values = { new double[] { 12, 37, 25, 8, 19 }, new double[] { 5, 9, 30, 14, 22 } };
-			Bitmap b = draw(new MultiLineChart(400, 300, "Month", "Sales", null, values, null, brushes(Red, Blue), new ChartConfiguration()));
+			Bitmap b = draw(new MultiLineChart(400, 300, "Month", "Sales", values, null, brushes(Red, Blue), new ChartConfiguration()));
 			CoordinateSystem axes = ChartTests.axes(400, 300, "Month", "Sales", values[0]);
 
 			Assert.Equal(new Size(400, 300), b.Size);

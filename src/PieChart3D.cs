@@ -326,16 +326,14 @@ namespace Charting
                 {
                     if (temp - 270 < 270 - sum)
                     {
-                        if (i + 1 <= Values.Length - 1)
+                        if (i + 2 <= Values.Length - 1)
                         {
                             pos = i + 2;
                         }
                         else
                         {
-                            pos = i + 1;
+                            pos = 0;
                         }
-                        valuesOrdered.Add(Values[pos]);
-                        brushesOrdered.Add(brushes[pos]);
 
                         swA = temp;
 
@@ -350,14 +348,13 @@ namespace Charting
                         {
                             pos = i;
                         }
-                        valuesOrdered.Add(Values[pos]);
-                        brushesOrdered.Add(brushes[pos]);
                         swA = sum;
                     }
                     break;
                 }
             }
-
+            valuesOrdered.Add(Values[pos]);
+            brushesOrdered.Add(brushes[pos]);
 
 
             if (pos != Values.Length - 1)

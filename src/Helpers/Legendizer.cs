@@ -99,11 +99,11 @@ namespace Charting.Helpers
 				tempWidth = colorSize + space;//space for the color
 				tempWidth += graph.MeasureString(label, this.chartSettings.SigningFont).Width + space;
 				labelSize += tempWidth;
-				// Adds a row when the running width passes the source width. The wrap rule differs
-				// slightly from performLabeling, so row counts can differ at the edge.
-				if (labelSize > source.Width)
+				// Adds a row when the entry would reach the source width, by the same rule as
+				// performLabeling.
+				if (labelSize >= source.Width)
 				{
-					labelSize = tempWidth;
+					labelSize = space + tempWidth;
 					labelHeight += graph.MeasureString(label, this.chartSettings.SigningFont).Height;
 					labelHeight += space;
 				}

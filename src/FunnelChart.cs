@@ -192,6 +192,16 @@ namespace Charting
         {
             if(values != null)
             {
+	            // An alternating funnel's legend takes the colours of its segments.
+	            if (isAlternating)
+	            {
+	                this.brushes = new SolidBrush[values.Length];
+	                for (int i = 0; i < values.Length; i++)
+	                {
+	                    this.brushes[i] = (i % 2 == 0) ? chartSettings.EvenColor : chartSettings.OddColor;
+	                }
+	            }
+
 	            //initialize legendizer object
 	            this.legendizer = new Helpers.Legendizer(legend, brushes, chartSettings);
 	
@@ -254,8 +264,7 @@ namespace Charting
             for (int i = 0; i < values.Length; i++)
             {
                 // When alternating, index 0 uses EvenColor, which is the reverse of the bar
-                // charts. The legend brushes are still the per-value ones, so the legend colours
-                // will not match.
+                // charts.
                 if (isAlternating)
                 {
                     if (i % 2 == 0)
@@ -305,9 +314,7 @@ namespace Charting
             // 300, 4 values, space 10 and a sum of 90, mult = (300-30)/90 = 3 px per unit.
             if (isSpacing)
             {
-                // This reads the space field rather than the Space property, so an unset space
-                // counts as 0 here.
-                mult = (float)(funnelHeight - ((values.Length - 1) * space)) / sum;
+                mult = (float)(funnelHeight - ((values.Length - 1) * this.Space)) / sum;
             }
             else
             {
@@ -382,7 +389,7 @@ namespace Charting
                     // corners are prepared here for the next iteration.
                     if (isSpacing)
                     {
-                        tempHeight = tempHeight + space;
+                        tempHeight = tempHeight + this.Space;
                         tempWidth = interceptTheorems(tempHeight);
                     }
 
@@ -410,7 +417,7 @@ namespace Charting
                     
                     if (isSpacing)
                     {
-                        tempHeight = tempHeight + space;
+                        tempHeight = tempHeight + this.Space;
                         
                         tempWidth = interceptTheorems(tempHeight);
                     }

@@ -161,6 +161,7 @@ namespace Charting
 		/// For a BarChart parent, only the numbers and the two outer borders are drawn. Otherwise
 		/// each value gets a vertical grid line and a centred number. n values span n - 1
 		/// intervals, so 5 values on a 400 px rectangle give a line every 100 px.
+		/// In the bar layout each number is centred in one of n equal slots, as in initWithXSigning.
 		/// </summary>
 		private void initWithXValues() 
 		{
@@ -170,7 +171,7 @@ namespace Charting
                 {
                     Graph.DrawString((i+1).ToString(), chartSettings.SigningFont,
                         chartSettings.SigningBrush, 
-                        (float)lowerLeftPoint.X + (i *((float)rectWidth / (float)(xValues.Length-1))) - ((rectWidth / (xValues.Length-1))/2 -xTypeSize.Width/2),
+                        (float)lowerLeftPoint.X + (i + 1) * (rectWidth / xValues.Length) - ((rectWidth / xValues.Length) / 2) - xTypeSize.Width / 2,
                         (float)lowerLeftPoint.Y, xStringFormat);
                 }
 				

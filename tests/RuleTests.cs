@@ -26,6 +26,30 @@ namespace Charting.Tests
 		}
 
 		[Fact]
+		public void BarNumbersStandCentredUnderTheirBars()
+		{
+			double[] values = { 12, 37, 25, 8, 19 };
+			Bitmap b = draw(new BarChart(400, 300, "Month", "Sales", values));
+			CoordinateSystem axes = ChartTests.axes(400, 300, "Month", "Sales", values);
+			int left = (int)axes.LowerLeftPoint.X, slot = (int)(axes.LowerRightPoint.X - axes.LowerLeftPoint.X) / 5, first = int.MaxValue, last = -1;
+
+			for (int x = left + 2; x < left + slot - 2; x++)
+			{
+				for (int y = (int)axes.LowerLeftPoint.Y + 2; y < axes.LowerLeftPoint.Y + 15; y++)
+				{
+					if (!same(b.GetPixel(x, y), Color.White))
+					{
+						first = System.Math.Min(first, x);
+						last = x;
+					}
+				}
+			}
+
+			Assert.True(last >= 0, "the first bar's number is under it");
+			Assert.InRange((first + last) / 2.0, left + slot / 2.0 - slot / 8.0, left + slot / 2.0 + slot / 8.0);
+		}
+
+		[Fact]
 		public void GeneratedPaletteRepeatsAfterTheHalvedValueCount()
 		{
 			Color[] palette = { Color.FromArgb(251, 177, 164), Color.FromArgb(207, 183, 139), Color.FromArgb(255, 189, 113),

@@ -4,6 +4,9 @@ using System.IO;
 using Charting.Configuration;
 using Xunit;
 
+// libgdiplus draws text unreliably from several threads at once, so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Charting.Tests
 {
 	/// <summary>

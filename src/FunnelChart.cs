@@ -192,7 +192,8 @@ namespace Charting
         {
             if(values != null)
             {
-	            // An alternating funnel's legend takes the colours of its segments.
+	            // An alternating funnel fills its segments and its legend with EvenColor from index 0,
+	            // which is the reverse of the bar charts, and OddColor after it.
 	            if (isAlternating)
 	            {
 	                this.brushes = new SolidBrush[values.Length];
@@ -263,26 +264,8 @@ namespace Charting
             // version (brightness 0.2) of its own fill.
             for (int i = 0; i < values.Length; i++)
             {
-                // When alternating, index 0 uses EvenColor, which is the reverse of the bar
-                // charts.
-                if (isAlternating)
-                {
-                    if (i % 2 == 0)
-                    {
-                        graph.FillPolygon(chartSettings.EvenColor, funnelPoints[i]);
-                        graph.FillPolygon(new SolidBrush(Helpers.RGBHSL.SetBrightness(chartSettings.EvenColor.Color, 0.2)), shadowPoints[i]);
-                    }
-                    else
-                    {
-                        graph.FillPolygon(chartSettings.OddColor, funnelPoints[i]);
-                        graph.FillPolygon(new SolidBrush(Helpers.RGBHSL.SetBrightness(chartSettings.OddColor.Color, 0.2)), shadowPoints[i]);
-                    }
-                }
-                else
-                {
-                    graph.FillPolygon(brushes[i], funnelPoints[i]);
-                    graph.FillPolygon(new SolidBrush(Helpers.RGBHSL.SetBrightness(brushes[i].Color, 0.2)), shadowPoints[i]);
-                }
+                graph.FillPolygon(brushes[i], funnelPoints[i]);
+                graph.FillPolygon(new SolidBrush(Helpers.RGBHSL.SetBrightness(brushes[i].Color, 0.2)), shadowPoints[i]);
 
                 graph.DrawPolygon(chartSettings.BorderColor, funnelPoints[i]);
                 graph.DrawPolygon(chartSettings.BorderColor, shadowPoints[i]);

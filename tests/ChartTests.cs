@@ -105,7 +105,8 @@ namespace Charting.Tests
 			for (int i = 0; i < values.Length; i++)
 			{
 				Color expected = i % 2 == 0 ? settings.OddColor.Color : settings.EvenColor.Color;
-				Assert.True(same(expected, at(b, bar(axes, 5, i).X, bar(axes, 5, i).Y)), "bar " + i);
+				PointF middle = bar(axes, 5, i);
+				Assert.True(same(expected, at(b, middle.X, middle.Y)), "bar " + i);
 			}
 		}
 

@@ -24,8 +24,9 @@ namespace Charting.Tests
 			double[] line = values[0];
 			Bitmap multi = draw(new MultiLineChart(400, 300, "Month", "Sales", new double[][] { line }, null));
 			Bitmap single = draw(new LineChart(400, 300, "Month", "Sales", line));
+			float axis = axes(400, 300, "Month", "Sales", line).LowerLeftPoint.X;
 
-			for (int x = 0; x < axes(400, 300, "Month", "Sales", line).LowerLeftPoint.X - 1; x++)
+			for (int x = 0; x < axis - 1; x++)
 			{
 				for (int y = 0; y < 300; y++)
 				{

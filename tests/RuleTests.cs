@@ -21,7 +21,8 @@ namespace Charting.Tests
 
 			for (int i = 0; i < values.Length; i++)
 			{
-				Assert.True(same(colors[expected[i]], at(b, bar(axes, 5, i).X, bar(axes, 5, i).Y)), "bar " + i);
+				PointF middle = bar(axes, 5, i);
+				Assert.True(same(colors[expected[i]], at(b, middle.X, middle.Y)), "bar " + i);
 			}
 		}
 

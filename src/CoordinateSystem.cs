@@ -102,7 +102,8 @@ namespace Charting
 
 			this.chartSettings = chartSettings;
 			
-			// With one label or none, hasXSignings stays false.
+			// With one label or none, hasXSignings stays false and the axis is numbered.
+			this.xValues = new double[yValues.Length];
 			if (this.xSigning.Length > 1) 
 			{
 				hasXSignings = true;
@@ -192,13 +193,13 @@ namespace Charting
                     for (int i = 0; i < xValues.Length; i++)
                     {
                         Graph.DrawLine(chartSettings.GridColor,
-                            (float)lowerLeftPoint.X + (float)(i * ((float)rectWidth / (float)(xValues.Length - 1))),
+                            (float)lowerLeftPoint.X + (float)(i * ((float)rectWidth / (float)Math.Max(1, xValues.Length - 1))),
                             (float)lowerLeftPoint.Y,
-                            (float)lowerLeftPoint.X + (float)(i * ((float)rectWidth / (float)(xValues.Length - 1))),
+                            (float)lowerLeftPoint.X + (float)(i * ((float)rectWidth / (float)Math.Max(1, xValues.Length - 1))),
                             (float)upperLeftPoint.Y);
                         Graph.DrawString((i + 1).ToString(), chartSettings.SigningFont,
                             chartSettings.SigningBrush,
-                            (float)lowerLeftPoint.X + ((i * ((float)rectWidth / (float)(xValues.Length - 1)))
+                            (float)lowerLeftPoint.X + ((i * ((float)rectWidth / (float)Math.Max(1, xValues.Length - 1)))
                              - xTypeSize.Width / 2),
                              (float)lowerLeftPoint.Y, xStringFormat);
                     }
@@ -266,7 +267,7 @@ namespace Charting
 			measureStep(out goodStep, range, out goodMin);
 			// The axis always starts at 0, whatever the minimum. With a maximum of 37 the step is
 			// 4 and ceil(37 / 4) = 10 steps, so the top gridline is labelled 40.
-			numberOfSteps = (int)(Math.Ceiling(range / goodStep));
+			numberOfSteps = Math.Max(1, (int)(Math.Ceiling(range / goodStep)));
             for (int i = 0; i <= numberOfSteps; i++)
             {
                 Graph.DrawLine(chartSettings.GridColor,
@@ -306,7 +307,7 @@ namespace Charting
 				// 0.25, which rounds to 0.2 for a step of 2.
 				goodStep =(val * (Math.Round(rest, 1)));				
 			}
-			else if (rest < Math.Pow(10, -1))
+			else if (rest > 0 && rest < Math.Pow(10, -1))
 			{
 				while (rest < Math.Pow(10, -1))
 				{

@@ -100,7 +100,9 @@ namespace Charting
 			Height = (int)Graph.VisibleClipBounds.Height; Width = (int)Graph.VisibleClipBounds.Width;
 			this.xSigning = xSigning;
 			this.chartSettings = chartSettings;
-			// Signings are used only when there are two or more; a null array throws here.
+			// Signings are used only when there are two or more, else the axis is numbered; a null
+			// array throws here.
+			xValues = new double[yValues.Length];
 			if (this.xSigning.Length > 1)
 				hasXSignings = true;
 			xStringFormat = new StringFormat();
@@ -163,7 +165,7 @@ namespace Charting
 			{
 				for (int i = 0; i < xValues.Length; i++)
 				{
-					Graph.DrawString((i + 1).ToString(), chartSettings.SigningFont, chartSettings.SigningBrush, ((float)lowerLeftPoint.X + i * ((float)rectWidth / (xValues.Length - 1))) - (rectWidth / (xValues.Length - 1) / 2 - xTypeSize.Width / 2), (float)lowerLeftPoint.Y, xStringFormat);
+					Graph.DrawString((i + 1).ToString(), chartSettings.SigningFont, chartSettings.SigningBrush, (float)lowerLeftPoint.X + (i + 1) * (int)(rectWidth / xValues.Length) - (int)(rectWidth / xValues.Length) / 2 - xTypeSize.Width / 2, (float)lowerLeftPoint.Y, xStringFormat);
 				}
 				return;
 			}
@@ -215,7 +217,7 @@ namespace Charting
 
 			// Rounds up so the top tick is at or above the maximum. Example: max 47 with step 5
 			// gives 10 steps, topping out at 50.
-			numberOfSteps = (int)Math.Ceiling(goodMax / goodStep);
+			numberOfSteps = Math.Max(1, (int)Math.Ceiling(goodMax / goodStep));
 			for (int i = 0; i <= numberOfSteps; i++)
 			{
 				Graph.DrawString((goodStep * i).ToString(), chartSettings.SigningFont, chartSettings.SigningBrush, (float)lowerLeftPoint.X -
@@ -247,7 +249,7 @@ namespace Charting
 				// the step count divides by zero.
 				goodStep = dec * Math.Round(val, 1);
 			}
-			else if (val < 0.1)
+			else if (val > 0 && val < 0.1)
 			{
 				while (val < 0.1)
 				{

@@ -91,8 +91,11 @@ namespace Charting
 		{
 			SetDimensions();
 			
-			// DRAW LINES
-			graph.DrawLines(chartSettings.DrawingPen, linePoints);
+			// DRAW LINES; a single value makes no line.
+			if (linePoints.Length > 1)
+			{
+				graph.DrawLines(chartSettings.DrawingPen, linePoints);
+			}
 
 			// CREATE BYTE STREAM
 

@@ -177,9 +177,9 @@ namespace Charting
 		///of the whole Values matrix of the MultiLineChart-object</returns>
 		private double[] getArrayWithHighestValue()
 		{
-			// Starting at 0 means that if no value is above zero the method returns null.
+			// Starting at 0 means that if no value is above zero the method returns the first set.
 			double highestValue = 0;
-			double[] highestArray = null;
+			double[] highestArray = Values[0];
 			double selectedValue;
 			//for each row in the matrix
 			foreach (double[] valSet in Values)

@@ -250,7 +250,7 @@ namespace Charting
                         (float)upperLeftPoint.Y);
 
                     Graph.DrawString(Signing[i], chartSettings.SigningFont,
-						chartSettings.SigningBrush, (float)lowerLeftPoint.X + (i *(rectWidth / (Signing.Length - 1)))-
+						chartSettings.SigningBrush, (float)lowerLeftPoint.X + (i *((float)rectWidth / (Signing.Length - 1)))-
 						xTypeSize.Width/2, (float)lowerLeftPoint.Y, xStringFormat);
 				}
 			}

@@ -244,9 +244,12 @@ namespace Charting
                 // The side faces reuse the front colour at a fixed brightness (0.45 for the top
                 // face, 0.5 for the right face), so all bars shade the same way whatever their
                 // colour.
-                graph.FillPolygon(new SolidBrush(Helpers.RGBHSL.SetBrightness(color.Color, 0.45)), barParts[i][1]);
+                using (SolidBrush top = new SolidBrush(Helpers.RGBHSL.SetBrightness(color.Color, 0.45)), side = new SolidBrush(Helpers.RGBHSL.SetBrightness(color.Color, 0.5)))
+                {
+                    graph.FillPolygon(top, barParts[i][1]);
 
-                graph.FillPolygon(new SolidBrush(Helpers.RGBHSL.SetBrightness(color.Color, 0.5)), barParts[i][2]);
+                    graph.FillPolygon(side, barParts[i][2]);
+                }
 
                 // Outlines are drawn after all three fills of a bar so that no fill covers its
                 // edges.

@@ -114,13 +114,16 @@ namespace Charting
 			legendBitmap = legendizer.SplitUpBitmap(ref bitmap);
 			width = legendBitmap.Width;
 			height = legendBitmap.Height;
+			graph.Dispose();
 			graph = Graphics.FromImage(legendBitmap);
 			graph.SmoothingMode = SmoothingMode.AntiAlias;
 			// Draws axes and lines into the legend-free bitmap, which is then copied onto the top
 			// of the full image.
 			SetDimensions();
+			graph.Dispose();
 			graph = Graphics.FromImage(bitmap);
 			graph.DrawImage(legendBitmap, 0, 0);
+			graph.Dispose();
 			legendBitmap.Dispose();
 		}
 
@@ -144,7 +147,8 @@ namespace Charting
 				init_LinePoints(Values[i], out points);
 				// DrawLines needs at least two points; init_LinePoints always adds the origin, so
 				// one value is enough.
-				graph.DrawLines(new Pen(brushes[i].Color), points);
+				using (Pen pen = new Pen(brushes[i].Color))
+					graph.DrawLines(pen, points);
 			}
 		}
 

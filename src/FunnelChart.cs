@@ -282,13 +282,13 @@ namespace Charting
         private void setFunnelParts(out PointF[][] funnelPoints, out PointF[][] shadowPoints)
         {
             //needed to calculate the multiplocator 
-            int sum = 0;
+            float sum = 0;
             
-            int tmp;
+            float tmp;
             
             foreach (double d in values)
             {
-                tmp = (int)d;
+                tmp = (float)d;
                 
                 sum = sum + tmp;
             }

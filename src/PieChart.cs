@@ -95,10 +95,10 @@ namespace Charting
 				this.Legend = Helpers.BasicHelpers.generateLegendWithParenthesis(Legend, Values);
 				// Shrinks the font when the labels, at about two font heights each, would take
 				// more than half the width. Example: width 400, 5 labels, size 30 gives 300 > 200,
-				// so the new size is (200 - 10) / 10 = 19.
+				// so the new size is (200 - 10) / 10 = 19. The size never goes below 1.
 				if (chartSettings.SigningFont.Size * 2f * Legend.Length > width / 2)
 					chartSettings.SigningFont = new Font(chartSettings.SigningFont.FontFamily,
-						((width / 2 - Legend.Length * 2) / (2 * Legend.Length)));
+						Math.Max(1, (width / 2 - Legend.Length * 2) / (2 * Legend.Length)));
 			}
 			else
 			{

@@ -24,6 +24,14 @@ namespace Charting.Tests
 		}
 
 		[Fact]
+		public void FractionalValuesFillTheFunnelToItsTop()
+		{
+			Bitmap b = draw(new FunnelChart(300, 300, new double[] { 1.5, 1.5, 1.5 }, null, brushes(Red, Green, Blue)));
+
+			Assert.True(same(Blue, b.GetPixel(145, 10)));
+		}
+
+		[Fact]
 		public void AnAlternatingFunnelsLegendTakesTheSegmentsColours()
 		{
 			FunnelChart chart = new FunnelChart(300, 300, new double[] { 12, 37, 25, 8 });

@@ -77,6 +77,15 @@ namespace Charting.Tests
 		}
 
 		[Fact]
+		public void PieLegendFontShrinksToNoLessThanOnePoint()
+		{
+			double[] values = Enumerable.Range(1, 25).Select(i => (double)i).ToArray();
+			string[] legend = values.Select(v => "L" + v).ToArray();
+
+			Assert.Equal(new Size(100, 100), draw(new PieChart(100, values, legend)).Size);
+		}
+
+		[Fact]
 		public void FunnelChartWithoutValuesIsOnePixel()
 		{
 			Assert.Equal(new Size(1, 1), draw(new FunnelChart(300, 300, null)).Size);

@@ -243,11 +243,14 @@ namespace Charting
             base.width = leg.Width;
 			base.height = leg.Height;
 
+			base.graph.Dispose();
 			base.graph = Graphics.FromImage(leg);
 			SetDimensions();
 
+			base.graph.Dispose();
 			base.graph = Graphics.FromImage(base.bitmap);		
             base.graph.DrawImage(leg, 0, 0);
+			base.graph.Dispose();
 			
 			leg.Dispose();
         }
@@ -265,7 +268,10 @@ namespace Charting
             for (int i = 0; i < values.Length; i++)
             {
                 graph.FillPolygon(brushes[i], funnelPoints[i]);
-                graph.FillPolygon(new SolidBrush(Helpers.RGBHSL.SetBrightness(brushes[i].Color, 0.2)), shadowPoints[i]);
+                using (SolidBrush shadow = new SolidBrush(Helpers.RGBHSL.SetBrightness(brushes[i].Color, 0.2)))
+                {
+                    graph.FillPolygon(shadow, shadowPoints[i]);
+                }
 
                 graph.DrawPolygon(chartSettings.BorderColor, funnelPoints[i]);
                 graph.DrawPolygon(chartSettings.BorderColor, shadowPoints[i]);

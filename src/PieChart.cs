@@ -163,13 +163,16 @@ namespace Charting
 			legendBitmap = legendizer.SplitUpBitmap(ref bitmap);
 			width = legendBitmap.Width;
 			height = legendBitmap.Height;
+			graph.Dispose();
 			graph = Graphics.FromImage(legendBitmap);
 			// Leaves a 10-pixel margin so the pie fits inside the chart area's height.
 			diameter = height - 10;
 			drawChart();
 			// The chart area is copied onto the top of the full bitmap; the legend stays below it.
+			graph.Dispose();
 			graph = Graphics.FromImage(bitmap);
 			graph.DrawImage(legendBitmap, 0, 0);
+			graph.Dispose();
 			legendBitmap.Dispose();
 		}
 

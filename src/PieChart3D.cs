@@ -178,6 +178,7 @@ namespace Charting
 
             #region Piechart
 
+            graph.Dispose();
             graph = Graphics.FromImage(sideBar);
             graph.SmoothingMode = SmoothingMode.AntiAlias;
             // The pie leaves one and a half rim depths of margin, e.g. width 360 and depth 40 give
@@ -194,8 +195,10 @@ namespace Charting
             
             // The pie is drawn on the side area first and then copied onto the main bitmap at its
             // top left corner.
+            graph.Dispose();
             graph = Graphics.FromImage(bitmap);
             graph.DrawImage(sideBar, 0f, 0f);
+            graph.Dispose();
             sideBar.Dispose();
             #endregion
 
@@ -381,11 +384,14 @@ namespace Charting
             for (int i = 0; i < Values.Length; i++)
             {
                 sweA = Values[i];
-                graph.DrawPie(
-                                new Pen(Color.Gray, chartSettings.DrawingPen.Width + 1),
+                using (Pen rim = new Pen(Color.Gray, chartSettings.DrawingPen.Width + 1))
+                {
+                    graph.DrawPie(
+                                rim,
                                 rect,
                                 swA,                                                                    //startAngle,
                                 sweA);                                                                //sweepAngle//value proportions
+                }
 
                 graph.FillPie(brushes[i], rect, swA, sweA);
                 // Each slice starts where the previous one ended.
@@ -451,7 +457,10 @@ namespace Charting
                                             );
                             // Rim layers use the slice colour at brightness 0.45 so the side looks
                             // shaded next to the top.
-                            graph.FillPie(new SolidBrush(RGBHSL.SetBrightness(brushes[i].Color, 0.45)), rect, swA, degrees[i]);
+                            using (SolidBrush shade = new SolidBrush(RGBHSL.SetBrightness(brushes[i].Color, 0.45)))
+                            {
+                                graph.FillPie(shade, rect, swA, degrees[i]);
+                            }
                         }
                         swA += degrees[i];
                     }

@@ -166,13 +166,16 @@ namespace Charting
             this.width = LegendBitmap.Width;
             this.height = LegendBitmap.Height;
 
+            this.graph.Dispose();
             this.graph = Graphics.FromImage(LegendBitmap);
             graph.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
 
             SetDimensions();
 
+            graph.Dispose();
             graph = Graphics.FromImage(bitmap);
             graph.DrawImage(LegendBitmap, 0f, 0f);
+            graph.Dispose();
 
             LegendBitmap.Dispose();
         }
@@ -242,7 +245,7 @@ namespace Charting
                     }
                     else if (i == (int)tubeLeft)
                     {
-                        graph.FillEllipse(new System.Drawing.SolidBrush(Color.FromArgb(128, 128, 128)), tmpEllipse);
+                        graph.FillEllipse(Brushes.Gray, tmpEllipse);
                         graph.DrawEllipse(chartSettings.DrawingPen, tmpEllipse);
                     }
                     else

@@ -34,17 +34,21 @@ namespace Charting.Helpers
 			this.source = source;
 			this.width = source.Width;
 			// Measuring needs this.source, so it must be assigned first.
-			this.height = (int)getLabelHeight(Legend, Graphics.FromImage(source), chartSettings);
+			Graphics measureGraph = Graphics.FromImage(source);
+			this.height = (int)getLabelHeight(Legend, measureGraph, chartSettings);
+			measureGraph.Dispose();
 
 			this.legendPart = new Bitmap(width, height);
 
 			Graphics legendGraph = Graphics.FromImage(legendPart);
 			performLabeling(legendGraph);
+			legendGraph.Dispose();
 			Graphics PieChartGraph = Graphics.FromImage(this.source);
 
 			// Draws the legend in place on the caller's bitmap; the ref argument is never
 			// reassigned.
 			PieChartGraph.DrawImage(legendPart, 0, source.Height - height);
+			PieChartGraph.Dispose();
 			Bitmap chartBitmap = new Bitmap(source.Width, source.Height - height);
 			return chartBitmap;
 		}
